@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MyNestCam;
+using Xunit;
+
+namespace MyNestCam.Tests
+{
+    // FormMyNestCam run as Program runs it, on a UI thread of its own, with HOME and the app data folder
+    // in a new temporary folder, the stand-in browser engine and stubs/ on PATH
+    sealed class App : IDisposable
+    {
+        public static readonly String Section = Path.GetFileNameWithoutExtension(Application.ExecutablePath) + "0";
+        static readonly MethodInfo WndProc = typeof(FormMyNestCam).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        public readonly String Dir;
+        public FormMyNestCam Form;
+        Thread thread;
+
+        static App()
+        {
+            String stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
+            Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+            Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+        }
+
+        // ini: the lines of the program's section
+        public App(params String[] ini)
+        {
+            String home = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Dir = Path.Combine(home, ".config", "MyNestCam");
+            Directory.CreateDirectory(Dir);
+            File.WriteAllLines(IniFile, new[] { "[" + Section + "]" }.Concat(ini));
+            Start();
+        }
+
+        public String IniFile { get { return Path.Combine(Dir, "MyNestCam.ini"); } }
+
+        // the key's value in the INI file, null when it isn't there
+        public String Ini(String key)
+        {
+            String line = File.ReadAllLines(IniFile).FirstOrDefault(l => l.StartsWith(key + "="));
+            return line == null ? null : line.Substring(key.Length + 1);
+        }
+
+        public void Start()
+        {
+            ManualResetEventSlim shown = new ManualResetEventSlim();
+            thread = new Thread(() =>
+            {
+                Form = new FormMyNestCam();
+                Form.Shown += (s, e) => shown.Set();
+                Application.Run(Form);
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(shown.Wait(30000), "the window did not open");
+        }
+
+        public T Do<T>(Func<T> f) { return (T)Form.Invoke(f); }
+        public void Do(Action a) { Form.Invoke(a); }
+
+        // a message to the form's WndProc, as Windows sends it; it returns at once, since a dialog may open
+        public void Send(Int32 msg, Int32 wParam)
+        {
+            Form.BeginInvoke((Action)(() => WndProc.Invoke(Form, new object[] { Message.Create(Form.Handle, msg, (IntPtr)wParam, IntPtr.Zero) })));
+        }
+
+        public void SysCommand(Int32 command) { Send(0x112, command); }
+
+        public T Field<T>(String name)
+        {
+            return Do(() => (T)typeof(FormMyNestCam).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form));
+        }
+
+        public void SetField(String name, Object value)
+        {
+            Do(() => typeof(FormMyNestCam).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, value));
+        }
+
+        public T WaitForDialog<T>() where T : Form
+        {
+            T dialog = null;
+            WaitUntil(() => (dialog = Do(() => Application.OpenForms.OfType<T>().FirstOrDefault())) != null);
+            return dialog;
+        }
+
+        public Boolean Closed { get { return !thread.IsAlive; } }
+
+        public void Close()
+        {
+            Dispose();
+            Assert.True(Closed, "the window did not close");
+        }
+
+        public void Dispose()
+        {
+            if (!Closed) { Form.BeginInvoke((Action)Form.Close); }
+            thread.Join(10000);
+        }
+
+        public static void WaitUntil(Func<Boolean> condition, Int32 seconds = 20)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < seconds, "timed out");
+                Thread.Sleep(100);
+            }
+        }
+    }
+
+    // the stand-in camera page server from stubs/, on a free port; Lines holds what it prints
+    sealed class Server : IDisposable
+    {
+        public readonly String Url;
+        readonly List<String> lines = new List<String>();
+        readonly Process process;
+
+        public Server(String password)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Int32 port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Url = "http://127.0.0.1:" + port + "/";
+            process = Process.Start(new ProcessStartInfo("mono", "PageServer.exe " + port + " " + password)
+                { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
+            process.OutputDataReceived += (s, e) => { lock (lines) { if (e.Data != null) lines.Add(e.Data); } };
+            process.BeginOutputReadLine();
+            App.WaitUntil(() => Count("listening") == 1);
+        }
+
+        public Int32 Count(String start)
+        {
+            lock (lines) { return lines.Count(l => l.StartsWith(start)); }
+        }
+
+        public void Dispose() { process.Kill(); }
+    }
+}

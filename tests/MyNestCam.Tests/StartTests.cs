@@ -1,0 +1,42 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace MyNestCam.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartAppliesTheIniFile()
+        {
+            using (Server server = new Server("secret"))
+            using (App app = new App("URL=" + server.Url, "SetSizePos=True", "X=120", "Y=130", "Width=500", "Height=350",
+                                     "TopMost=False", "ShowInTaskbar=True"))
+            {
+                App.WaitUntil(() => server.Count("GET /") == 1);
+                Assert.False(app.Do(() => app.Form.TopMost));
+                Assert.Equal(new Point(120, 130), app.Do(() => app.Form.Location));
+                Assert.Equal(new Size(500, 350), app.Do(() => app.Form.Size));
+                Assert.Equal("MyNestCam 1.00", app.Do(() => app.Form.Text));
+                Assert.Null(app.Ini("ShowInTaskbar"));
+                Assert.Equal("120", app.Ini("X"));
+            }
+        }
+
+        [Fact]
+        public void AboutShowsNameAndVersion()
+        {
+            using (Server server = new Server("secret"))
+            using (App app = new App("URL=" + server.Url))
+            {
+                app.SysCommand(0x8103);
+                About about = app.WaitForDialog<About>();
+                Assert.Contains("MyNestCam 1.00", app.Do(() => about.Controls.Cast<Control>().Select(c => c.Text).ToArray()));
+                app.Do(() => about.AcceptButton.PerformClick());
+                App.WaitUntil(() => app.Do(() => !about.Visible));
+            }
+        }
+    }
+}
