@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -21,14 +22,21 @@ namespace MyNestCam.Tests
         static readonly MethodInfo WndProc = typeof(FormMyNestCam).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
 
         public readonly String Dir;
+        // Mono's WinForms posts to the UI thread through a control of the first thread that used it,
+        // so every window of the tests runs on this one thread, in turn
+        static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
+
         public FormMyNestCam Form;
-        Thread thread;
+        ManualResetEventSlim done;
 
         static App()
         {
             String stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
             Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+            Thread ui = new Thread(() => { foreach (Action work in uiWork.GetConsumingEnumerable()) { work(); } }) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
         }
 
         // ini: the lines of the program's section
@@ -55,14 +63,14 @@ namespace MyNestCam.Tests
         public void Start()
         {
             ManualResetEventSlim shown = new ManualResetEventSlim();
-            thread = new Thread(() =>
+            ManualResetEventSlim closed = done = new ManualResetEventSlim();
+            uiWork.Add(() =>
             {
                 Form = new FormMyNestCam();
                 Form.Shown += (s, e) => shown.Set();
                 Application.Run(Form);
+                closed.Set();
             });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
             Assert.True(shown.Wait(30000), "the window did not open");
         }
 
@@ -94,7 +102,7 @@ namespace MyNestCam.Tests
             return dialog;
         }
 
-        public Boolean Closed { get { return !thread.IsAlive; } }
+        public Boolean Closed { get { return done.IsSet; } }
 
         public void Close()
         {
@@ -105,7 +113,7 @@ namespace MyNestCam.Tests
         public void Dispose()
         {
             if (!Closed) { Form.BeginInvoke((Action)Form.Close); }
-            thread.Join(10000);
+            done.Wait(10000);
         }
 
         public static void WaitUntil(Func<Boolean> condition, Int32 seconds = 20)
