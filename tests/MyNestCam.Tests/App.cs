@@ -102,6 +102,28 @@ namespace MyNestCam.Tests
             return dialog;
         }
 
+        // the Settings dialog, opened from the system menu
+        public Settings OpenSettings()
+        {
+            SysCommand(0x8102);
+            return WaitForDialog<Settings>();
+        }
+
+        // presses a dialog's OK or Cancel button and waits until it has closed
+        public void Press(Form dialog, IButtonControl button)
+        {
+            Do(() => button.PerformClick());
+            WaitUntil(() => Do(() => !dialog.Visible));
+        }
+
+        // the text of the open message box, which it then closes
+        public String TakeMessage()
+        {
+            Form box = null;
+            WaitUntil(() => (box = Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"))) != null);
+            return Do(() => { box.Close(); return (String)box.GetType().GetProperty("UIAMessage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box); });
+        }
+
         public Boolean Closed { get { return done.IsSet; } }
 
         public void Close()
