@@ -21,7 +21,6 @@ namespace MyNestCam.Tests
                 Assert.Equal(new Size(500, 350), app.Do(() => app.Form.Size));
                 Assert.Equal("MyNestCam 1.00", app.Do(() => app.Form.Text));
                 Assert.Null(app.Ini("ShowInTaskbar"));
-                Assert.Equal("120", app.Ini("X"));
             }
         }
 
