@@ -14,18 +14,18 @@ using Xunit;
 
 namespace MyNestCam.Tests
 {
-    // FormMyNestCam run as Program runs it, on a UI thread of its own, with HOME and the app data folder
-    // in a new temporary folder, the stand-in browser engine and stubs/ on PATH
+    // FormMyNestCam run as Program runs it, with HOME and the app data folder in a new temporary folder,
+    // the stand-in browser engine and stubs/ on PATH
     sealed class App : IDisposable
     {
         public static readonly String Section = Path.GetFileNameWithoutExtension(Application.ExecutablePath) + "0";
         static readonly MethodInfo WndProc = typeof(FormMyNestCam).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
 
-        public readonly String Dir;
         // Mono's WinForms posts to the UI thread through a control of the first thread that used it,
         // so every window of the tests runs on this one thread, in turn
         static readonly BlockingCollection<Action> uiWork = new BlockingCollection<Action>();
 
+        public readonly String Dir;
         public FormMyNestCam Form;
         ManualResetEventSlim done;
 
@@ -149,7 +149,7 @@ namespace MyNestCam.Tests
         }
     }
 
-    // the stand-in camera page server from stubs/, on a free port; Lines holds what it prints
+    // the stand-in camera page server from stubs/, on a free port, and what it prints
     sealed class Server : IDisposable
     {
         public readonly String Url;
