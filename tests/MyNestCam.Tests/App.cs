@@ -28,6 +28,7 @@ namespace MyNestCam.Tests
         public readonly String Dir;
         public FormMyNestCam Form;
         ManualResetEventSlim done;
+        IAsyncResult sent;
 
         static App()
         {
@@ -77,13 +78,16 @@ namespace MyNestCam.Tests
         public T Do<T>(Func<T> f) { return (T)Form.Invoke(f); }
         public void Do(Action a) { Form.Invoke(a); }
 
-        // a message to the form's WndProc, as Windows sends it; it returns at once, since a dialog may open
+        // a message to the form's WndProc, as Windows sends it; it returns at once, since a dialog may open,
+        // and Done waits until the form has handled it
         public void Send(Int32 msg, Int32 wParam)
         {
-            Form.BeginInvoke((Action)(() => WndProc.Invoke(Form, new object[] { Message.Create(Form.Handle, msg, (IntPtr)wParam, IntPtr.Zero) })));
+            sent = Form.BeginInvoke((Action)(() => WndProc.Invoke(Form, new object[] { Message.Create(Form.Handle, msg, (IntPtr)wParam, IntPtr.Zero) })));
         }
 
         public void SysCommand(Int32 command) { Send(0x112, command); }
+
+        public void Done() { Assert.True(sent.AsyncWaitHandle.WaitOne(20000), "the message was not handled"); }
 
         public T Field<T>(String name)
         {
@@ -109,11 +113,11 @@ namespace MyNestCam.Tests
             return WaitForDialog<Settings>();
         }
 
-        // presses a dialog's OK or Cancel button and waits until it has closed
-        public void Press(Form dialog, IButtonControl button)
+        // presses a dialog's OK or Cancel button and waits until the form has done what follows
+        public void Press(IButtonControl button)
         {
             Do(() => button.PerformClick());
-            WaitUntil(() => Do(() => !dialog.Visible));
+            Done();
         }
 
         // the text of the open message box, which it then closes

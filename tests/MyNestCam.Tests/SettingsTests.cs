@@ -18,7 +18,7 @@ namespace MyNestCam.Tests
                 Assert.Equal(server.Url, settings.TextURL);
                 Assert.True(settings.bTopMost);
                 app.Do(() => { settings.TextURL = server.Url + "cam"; settings.TextPassword = "secret"; settings.bTopMost = false; settings.bReLogin = true; });
-                app.Press(settings, settings.AcceptButton);
+                app.Press(settings.AcceptButton);
                 Assert.Equal(server.Url + "cam", app.Ini("URL"));
                 Assert.Equal("secret", app.Ini("Password"));
                 Assert.Equal("False", app.Ini("TopMost"));
@@ -30,13 +30,13 @@ namespace MyNestCam.Tests
                 app.Do(() => { settings.TextURL = "not a url"; settings.bTopMost = true; });
                 app.Do(() => settings.AcceptButton.PerformClick());
                 Assert.Equal("Invalid URL", app.TakeMessage());
-                App.WaitUntil(() => app.Do(() => !settings.Visible));
+                app.Done();
                 Assert.Equal(server.Url + "cam", app.Ini("URL"));
                 Assert.Equal("True", app.Ini("TopMost"));
 
                 settings = app.OpenSettings();
                 app.Do(() => { settings.TextPassword = "other"; settings.bTopMost = false; });
-                app.Press(settings, settings.CancelButton);
+                app.Press(settings.CancelButton);
                 Assert.Equal("secret", app.Ini("Password"));
                 Assert.True(app.Do(() => app.Form.TopMost));
             }
@@ -53,7 +53,7 @@ namespace MyNestCam.Tests
                     Settings settings = app.OpenSettings();
                     Assert.Equal(!allow, settings.bAllowScreenSavers);
                     app.Do(() => settings.bAllowScreenSavers = allow);
-                    app.Press(settings, settings.AcceptButton);
+                    app.Press(settings.AcceptButton);
                     app.Close();
                     app.Start();
                     Assert.Equal(allow, app.Field<Boolean>("bAllowScreenSavers"));
@@ -95,7 +95,7 @@ namespace MyNestCam.Tests
             using (App app = new App("URL=" + server.Url, "LogEvents=True"))
             {
                 Settings settings = app.OpenSettings();
-                app.Press(settings, settings.CancelButton);
+                app.Press(settings.CancelButton);
                 String log = File.ReadAllText(Path.Combine(app.Dir, "MyNestCamLog.txt"));
                 Assert.Contains(" - MyNestCam 1.00 startup", log);
                 Assert.Contains(" - open settings window", log);

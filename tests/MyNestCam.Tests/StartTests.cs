@@ -33,7 +33,7 @@ namespace MyNestCam.Tests
                 app.SysCommand(0x8103);
                 About about = app.WaitForDialog<About>();
                 Assert.Contains("MyNestCam 1.00", app.Do(() => about.Controls.Cast<Control>().Select(c => c.Text).ToArray()));
-                app.Press(about, about.AcceptButton);
+                app.Press(about.AcceptButton);
             }
         }
     }
