@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -77,15 +78,26 @@ namespace MyNestCam.Tests
             }
         }
 
-        // Xvfb has no window manager to minimize a window, so minimize and restore can't be reached here
+        // Xvfb alone can't minimize a window, so a window manager (openbox) does it here; restore can't be
+        // reached under X11: the hidden window is withdrawn, and nothing can restore it
         [Fact]
-        public void HideFromTaskbarKeepsTheWindowOffTheTaskbar()
+        public void HideFromTaskbarHidesTheMinimizedWindow()
         {
-            using (Server server = new Server("secret"))
-            using (App app = new App("URL=" + server.Url, "HideFromTaskbar=True"))
+            Process wm = Process.Start(new ProcessStartInfo("openbox", "--startup \"echo started\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            try
             {
-                Assert.False(app.Do(() => app.Form.ShowInTaskbar));
+                String line;
+                do { line = wm.StandardOutput.ReadLine(); } while (line != null && line != "started");
+                Assert.Equal("started", line);
+                using (Server server = new Server("secret"))
+                using (App app = new App("URL=" + server.Url, "HideFromTaskbar=True"))
+                {
+                    Assert.False(app.Do(() => app.Form.ShowInTaskbar));
+                    app.Do(() => app.Form.WindowState = FormWindowState.Minimized);
+                    App.WaitUntil(() => app.Do(() => !app.Form.Visible && app.Form.ShowInTaskbar));
+                }
             }
+            finally { wm.Kill(); }
         }
 
         [Fact]
