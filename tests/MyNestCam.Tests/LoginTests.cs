@@ -19,11 +19,14 @@ namespace MyNestCam.Tests
             }
         }
 
-        [Fact]
-        public void NoPasswordYetTriesNoLogin()
+        // nopasswordyet: no login; none: nothing to log in
+        [Theory]
+        [InlineData("nopasswordyet")]
+        [InlineData("none")]
+        public void NoPasswordTriesNoLogin(String password)
         {
             using (Server server = new Server("secret"))
-            using (App app = new App("URL=" + server.Url, "Password=nopasswordyet"))
+            using (App app = new App("URL=" + server.Url, "Password=" + password))
             {
                 App.WaitUntil(() => server.Count("GET /") == 1);
                 Thread.Sleep(3000);
@@ -57,10 +60,10 @@ namespace MyNestCam.Tests
         public void MonitorClosesTheWindowWhenTheHoursAreUp()
         {
             using (Server server = new Server("secret"))
-            using (App app = new App("URL=" + server.Url, "Password=secret", "ReLogin=True", "AutoCloseHours=1"))
+            using (App app = new App("URL=" + server.Url, "Password=secret", "ReLogin=True", "AutoCloseHours=0"))
             {
                 App.WaitUntil(() => server.Count("login attempt") == 1);
-                Assert.Equal(3600, app.Field<Int32>("iAutoCloseSecondsLeft"));
+                Assert.Equal(3600, app.Field<Int32>("iAutoCloseSecondsLeft"));       // 0 hours is raised to 1
                 app.SetField("iAutoCloseSecondsLeft", 10);
                 App.WaitUntil(() => app.Closed, 30);
             }

@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace MyNestCam.Tests
@@ -11,6 +13,9 @@ namespace MyNestCam.Tests
         [Fact]
         public void StartAppliesTheIniFile()
         {
+            const String Emulation = @"SOFTWARE\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION";
+            String exe = Process.GetCurrentProcess().ProcessName + ".exe";
+            Registry.CurrentUser.CreateSubKey(Emulation).DeleteValue(exe, false);
             using (Server server = new Server("secret"))
             using (App app = new App("URL=" + server.Url, "SetSizePos=True", "X=120", "Y=130", "Width=500", "Height=350",
                                      "TopMost=False", "ShowInTaskbar=True"))
@@ -21,6 +26,7 @@ namespace MyNestCam.Tests
                 Assert.Equal(new Size(500, 350), app.Do(() => app.Form.Size));
                 Assert.Equal("MyNestCam 1.00", app.Do(() => app.Form.Text));
                 Assert.Null(app.Ini("ShowInTaskbar"));
+                Assert.NotNull(Registry.CurrentUser.OpenSubKey(Emulation).GetValue(exe));
             }
         }
 
