@@ -495,6 +495,7 @@ namespace MyNestCam
                 p.Start();
                 p.WaitForExit();
                 strOut = p.StandardOutput.ReadToEnd();
+                p.Dispose();
              }
             catch { }
 
@@ -516,8 +517,9 @@ namespace MyNestCam
                 p.StartInfo.FileName = "powercfg.exe";
                 p.StartInfo.Arguments = "-requestsoverride process " + strExe + strDisplay;
                 p.StartInfo.Verb = "runas";
-                p.Start();
-                p.WaitForExit();
+                try { p.Start(); p.WaitForExit(); }
+                catch (System.ComponentModel.Win32Exception) { }    // elevation declined: the check below reports it
+                p.Dispose();
             }
 
             Boolean bCurOverrideState = GetPowerConfigOverrideState();

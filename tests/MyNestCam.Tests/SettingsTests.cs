@@ -59,6 +59,19 @@ namespace MyNestCam.Tests
                     app.Start();
                     Assert.Equal(allow, app.Field<Boolean>("bAllowScreenSavers"));
                 }
+
+                // a declined elevation prompt makes Process.Start throw, as powercfg.exe missing from PATH does here
+                String path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", "/usr/bin:/bin");
+                try
+                {
+                    Settings settings = app.OpenSettings();
+                    app.Do(() => { settings.bAllowScreenSavers = true; settings.AcceptButton.PerformClick(); });
+                    Assert.Equal("Failed to change powercfg requestsoverride state", app.TakeMessage());
+                    app.Done();
+                    Assert.False(app.Field<Boolean>("bAllowScreenSavers"));
+                }
+                finally { Environment.SetEnvironmentVariable("PATH", path); }
             }
         }
 
