@@ -15,9 +15,8 @@ public static class IniFileIO
 
     public static String GetIniString(String iniFile, String iniSection, String iniKey, String iniDefault)
     {
-        uint length;
         StringBuilder sb = new StringBuilder(1024);
-        length = GetPrivateProfileString(iniSection, iniKey, iniDefault, sb, (uint)sb.Capacity, iniFile);
+        GetPrivateProfileString(iniSection, iniKey, iniDefault, sb, (uint)sb.Capacity, iniFile);
         return sb.ToString();
     }
     public static void SetIniString(String iniFile, String iniSection, String iniKey, String iniValue)
