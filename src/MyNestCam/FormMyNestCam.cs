@@ -111,8 +111,6 @@ namespace MyNestCam
 
         private void webBrowser1_DocumentCompleted(Object sender, WebBrowserDocumentCompletedEventArgs e)
         {
-            var vDoc = webBrowser1.Document;
-
             if (bDocCompleted == false)
             {
                 StartTimerLogin();
@@ -223,7 +221,7 @@ namespace MyNestCam
             if (iAutoCloseSecondsLeft <= 0)
             {
                 LogEvent("AutoCloseHours reached - closing app", true);
-                Win32API.PostMessage(this.Handle, (int)0x112, (int)0xF060, 0);
+                Win32API.PostMessage(this.Handle, 0x112, 0xF060, 0);
             }
         }
 
@@ -286,19 +284,19 @@ namespace MyNestCam
         {
             IntPtr hsysmenu = Win32API.GetSystemMenu(Handle, false);
 
-            if ( ! Win32API.ModifyMenu(hsysmenu, (uint)0x8101, 0, (uint)0x8101, "Settings..."))
+            if ( ! Win32API.ModifyMenu(hsysmenu, 0x8101, 0, 0x8101, "Settings..."))
             {
-                Win32API.InsertMenu(hsysmenu, 6, (uint)0x400, (uint)0x8101, "Refresh Page");
-                Win32API.InsertMenu(hsysmenu, 7, (uint)0x400, (uint)0x8102, "Settings...");
-                Win32API.InsertMenu(hsysmenu, 8, (uint)0x400, (uint)0x8103, "About...");
-                Win32API.InsertMenu(hsysmenu, 9, (uint)0xc00, 0, null);
+                Win32API.InsertMenu(hsysmenu, 6, 0x400, 0x8101, "Refresh Page");
+                Win32API.InsertMenu(hsysmenu, 7, 0x400, 0x8102, "Settings...");
+                Win32API.InsertMenu(hsysmenu, 8, 0x400, 0x8103, "About...");
+                Win32API.InsertMenu(hsysmenu, 9, 0xc00, 0, null);
             }
         }
 
         [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == (int)0x112)                       // WM_SYSCOMMAND
+            if (m.Msg == 0x112)                            // WM_SYSCOMMAND
             {
                 int ieSysCommand = (int)m.WParam;
                 switch (ieSysCommand)
