@@ -173,10 +173,10 @@ namespace MyNestCam
                     vInputFieldTag.SetAttribute("value", strPassword);
 
                     HtmlElementCollection vButtonTags = vPasswordDiv.GetElementsByTagName("button");
-                    foreach (HtmlElement Button in vButtonTags)
+                    foreach (HtmlElement vButtonTag in vButtonTags)
                     {
                         LogEvent("subitting password", true);
-                        Button.InvokeMember("click");
+                        vButtonTag.InvokeMember("click");
                     }
 
                     bLoggedIn = true;
@@ -351,23 +351,23 @@ namespace MyNestCam
                 myTimerTestLoggedout.Dispose();
             }
 
-            Settings strSettings = new Settings();
-            strSettings.TopMost = bTopMost;
-            strSettings.TextURL = strURL;
-            strSettings.TextPassword = strPassword;
-            strSettings.bRestoreSizePos = bRestoreSizePos;
-            strSettings.bTopMost = bTopMost;
-            strSettings.bHideFromTaskbar = bHideFromTaskbar;
-            strSettings.bReLogin = bReLogin;
-            strSettings.bAllowScreenSavers = bAllowScreenSavers;
-            strSettings.bLogging = bLogging;
+            Settings settings = new Settings();
+            settings.TopMost = bTopMost;
+            settings.TextURL = strURL;
+            settings.TextPassword = strPassword;
+            settings.bRestoreSizePos = bRestoreSizePos;
+            settings.bTopMost = bTopMost;
+            settings.bHideFromTaskbar = bHideFromTaskbar;
+            settings.bReLogin = bReLogin;
+            settings.bAllowScreenSavers = bAllowScreenSavers;
+            settings.bLogging = bLogging;
 
             Boolean bNavigateURL = false;
 
-            if (strSettings.ShowDialog() == DialogResult.OK)
+            if (settings.ShowDialog() == DialogResult.OK)
             {
-                String strNewURL = strSettings.TextURL;
-                String strNewPassword = strSettings.TextPassword;
+                String strNewURL = settings.TextURL;
+                String strNewPassword = settings.TextPassword;
 
                 if (strNewURL != strURL)
                 {
@@ -390,22 +390,22 @@ namespace MyNestCam
                 IniFileIO.SetIniString(strIniFile, strIniSection, "Password", strNewPassword);
 
 
-                bRestoreSizePos = strSettings.bRestoreSizePos;
+                bRestoreSizePos = settings.bRestoreSizePos;
                 IniFileIO.SetIniString(strIniFile, strIniSection, "SetSizePos", bRestoreSizePos.ToString());
 
-                bTopMost = strSettings.bTopMost;
+                bTopMost = settings.bTopMost;
                 IniFileIO.SetIniString(strIniFile, strIniSection, "TopMost", bTopMost.ToString());
 
-                bHideFromTaskbar = strSettings.bHideFromTaskbar;
+                bHideFromTaskbar = settings.bHideFromTaskbar;
                 IniFileIO.SetIniString(strIniFile, strIniSection, "HideFromTaskbar", bHideFromTaskbar.ToString());
 
-                bReLogin = strSettings.bReLogin;
+                bReLogin = settings.bReLogin;
                 IniFileIO.SetIniString(strIniFile, strIniSection, "ReLogin", bReLogin.ToString());
 
-                if (bAllowScreenSavers != strSettings.bAllowScreenSavers)
+                if (bAllowScreenSavers != settings.bAllowScreenSavers)
                     { SetPowerConfigOverrideState(!bAllowScreenSavers); }
 
-                bLogging = strSettings.bLogging;
+                bLogging = settings.bLogging;
                 IniFileIO.SetIniString(strIniFile, strIniSection, "LogEvents", bLogging.ToString());
 
             }
